@@ -1,0 +1,140 @@
+using System;
+using System.Collections.Generic;
+using CoreAudioApi;
+namespace App.Options
+{
+	/// <summary>
+	/// Holds one audio endpoint and its data-flow kind, and lists that endpoint's sessions as
+	/// AudioSession objects tagged with the device's friendly name and flow.
+	/// </summary>
+	public class DeviceSessionMonitor
+	{
+		private MMDevice device;
+
+		private AutoDuckRT2.DeviceType flow;
+
+		public MMDevice Device()
+		{
+			return device;
+		}
+
+		private void SetDevice(MMDevice value)
+		{
+			device = value;
+		}
+
+		public AutoDuckRT2.DeviceType Flow()
+		{
+			return flow;
+		}
+
+		protected void SetFlow(AutoDuckRT2.DeviceType value)
+		{
+			flow = value;
+		}
+
+		public DeviceSessionMonitor(MMDevice device, AutoDuckRT2.DeviceType flow)
+		{
+			SetDevice(device);
+			SetFlow(flow);
+		}
+
+		public bool RegisterSessionHandler(SessionNotifier handler)
+		{
+			bool result;
+			// Returns false with nothing registered when the handler or the device is null.
+			if (handler != null && Device() != null)
+			{
+				Device().AudioSessionManager.RegisterSessionNotification(handler);
+				result = true;
+			}
+			else
+			{
+				result = false;
+			}
+			return result;
+		}
+
+		public bool UnregisterSessionHandler(SessionNotifier handler)
+		{
+			bool result;
+			if (handler != null && Device() != null)
+			{
+				Device().AudioSessionManager.UnregisterSessionNotification(handler);
+				result = true;
+			}
+			else
+			{
+				result = false;
+			}
+			return result;
+		}
+
+		public List<AudioSession> GetActiveSessions(bool includeSystemSounds)
+		{
+			List<AudioSession> list = new List<AudioSession>();
+			MMDevice mMDevice = this.Device();
+			// Unlike GetSessions, a null device or an exception here reaches the caller, and only
+			// active sessions are listed.
+			for (int i = 0; i < mMDevice.AudioSessionManager.Sessions.Count; i++)
+			{
+				if (includeSystemSounds || !mMDevice.AudioSessionManager.Sessions[i].IsSystemIsSystemSoundsSession)
+				{
+					if (mMDevice.AudioSessionManager.Sessions[i].State == AudioSessionState.AudioSessionStateActive)
+					{
+						AudioSessionControl session = mMDevice.AudioSessionManager.Sessions[i];
+						if (AudioSession.a(session))
+						{
+							list.Add(new AudioSession(session, ToString(), Flow()));
+						}
+					}
+				}
+			}
+			return list;
+		}
+
+		public List<AudioSession> GetSessions(bool includeSystemSounds)
+		{
+			List<AudioSession> list = new List<AudioSession>();
+			MMDevice mMDevice = Device();
+			// Devices matched by DeviceFilter.A on their friendly name yield an empty list without
+			// their sessions being read.
+			if (!DeviceFilter.A(mMDevice.FriendlyName))
+			{
+				// An exception while reading sessions goes to DeviceFilter.A, and the sessions
+				// added before it are still returned.
+				try
+				{
+					string friendlyName = mMDevice.FriendlyName;
+					int count = mMDevice.AudioSessionManager.Sessions.Count;
+					for (int i = 0; i < count; i++)
+					{
+						if (includeSystemSounds || !mMDevice.AudioSessionManager.Sessions[i].IsSystemIsSystemSoundsSession)
+						{
+							// Inactive sessions are kept here too; only expired ones are dropped.
+							if (mMDevice.AudioSessionManager.Sessions[i].State != AudioSessionState.AudioSessionStateExpired)
+							{
+								AudioSessionControl session = mMDevice.AudioSessionManager.Sessions[i];
+								if (AudioSession.a(session))
+								{
+									list.Add(new AudioSession(session, ToString(), Flow()));
+								}
+							}
+						}
+					}
+				}
+				catch (Exception ex)
+				{
+					DeviceFilter.A(ex);
+				}
+			}
+			return list;
+		}
+
+		public override string ToString()
+		{
+			// Throws if the device is null.
+			return Device().FriendlyName;
+		}
+	}
+}
