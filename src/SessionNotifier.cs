@@ -10,7 +10,7 @@ namespace App.Options
 		}
 		public int OnSessionCreated(AudioSessionControl session)
 		{
-            var newSession = new AudioSession(session, Device.ToString(), Device.Flow);
+            var newSession = new AudioSession(session, Device.ToString(), Device.Flow());
 			// A false result means the session was not added, so the new wrapper is disposed here.
 			if (!AudioSessionManager.AddSession(newSession))
 			{

@@ -1,0 +1,8 @@
+namespace AutoDuckRT2
+{
+	public enum DeviceType
+	{
+		PLAYBACK,
+		RECORDING
+	}
+}

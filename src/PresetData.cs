@@ -1,0 +1,6 @@
+namespace App.Options
+{
+	public class PresetData
+	{
+	}
+}
