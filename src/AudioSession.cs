@@ -48,7 +48,7 @@ namespace App.Options
 		/// <summary>
 		/// True when the session's process can still be opened by id, the rule AddSession applies.
 		/// </summary>
-		public static bool a(AudioSessionControl session)
+		public static bool IsProcessRunning(AudioSessionControl session)
 		{
 			try
 			{

@@ -83,7 +83,7 @@ namespace App.Options
 					if (mMDevice.AudioSessionManager.Sessions[i].State == AudioSessionState.AudioSessionStateActive)
 					{
 						AudioSessionControl session = mMDevice.AudioSessionManager.Sessions[i];
-						if (AudioSession.a(session))
+						if (AudioSession.IsProcessRunning(session))
 						{
 							list.Add(new AudioSession(session, ToString(), Flow()));
 						}
@@ -115,7 +115,7 @@ namespace App.Options
 							if (mMDevice.AudioSessionManager.Sessions[i].State != AudioSessionState.AudioSessionStateExpired)
 							{
 								AudioSessionControl session = mMDevice.AudioSessionManager.Sessions[i];
-								if (AudioSession.a(session))
+								if (AudioSession.IsProcessRunning(session))
 								{
 									list.Add(new AudioSession(session, ToString(), Flow()));
 								}
