@@ -14,12 +14,7 @@ namespace App.Options
 			return File.Exists(AppPaths.deviceFilterFile) && File.ReadAllLines(AppPaths.deviceFilterFile).Contains(friendlyName);
 		}
 
-		public static bool A(string friendlyName)
-		{
-			return ContainsDevice(friendlyName);
-		}
-
-		public static void A(Exception ex)
+		public static void LogError(Exception ex)
 		{
 			Console.Error.WriteLine(ex);
 		}

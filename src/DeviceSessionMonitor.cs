@@ -97,12 +97,12 @@ namespace App.Options
 		{
 			List<AudioSession> list = new List<AudioSession>();
 			MMDevice mMDevice = Device();
-			// Devices matched by DeviceFilter.A on their friendly name yield an empty list without
-			// their sessions being read.
-			if (!DeviceFilter.A(mMDevice.FriendlyName))
+			// Devices matched by DeviceFilter.ContainsDevice on their friendly name yield an empty list
+			// without their sessions being read.
+			if (!DeviceFilter.ContainsDevice(mMDevice.FriendlyName))
 			{
-				// An exception while reading sessions goes to DeviceFilter.A, and the sessions
-				// added before it are still returned.
+				// An exception while reading sessions goes to DeviceFilter.LogError, and the sessions added
+				// before it are still returned.
 				try
 				{
 					string friendlyName = mMDevice.FriendlyName;
@@ -125,7 +125,7 @@ namespace App.Options
 				}
 				catch (Exception ex)
 				{
-					DeviceFilter.A(ex);
+					DeviceFilter.LogError(ex);
 				}
 			}
 			return list;
