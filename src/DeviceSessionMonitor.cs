@@ -41,33 +41,23 @@ namespace App.Options
 
 		public bool RegisterSessionHandler(SessionNotifier handler)
 		{
-			bool result;
 			// Returns false with nothing registered when the handler or the device is null.
 			if (handler != null && Device() != null)
 			{
 				Device().AudioSessionManager.RegisterSessionNotification(handler);
-				result = true;
+				return true;
 			}
-			else
-			{
-				result = false;
-			}
-			return result;
+			return false;
 		}
 
 		public bool UnregisterSessionHandler(SessionNotifier handler)
 		{
-			bool result;
 			if (handler != null && Device() != null)
 			{
 				Device().AudioSessionManager.UnregisterSessionNotification(handler);
-				result = true;
+				return true;
 			}
-			else
-			{
-				result = false;
-			}
-			return result;
+			return false;
 		}
 
 		public List<AudioSession> GetActiveSessions(bool includeSystemSounds)
@@ -105,7 +95,6 @@ namespace App.Options
 				// before it are still returned.
 				try
 				{
-					string friendlyName = mMDevice.FriendlyName;
 					int count = mMDevice.AudioSessionManager.Sessions.Count;
 					for (int i = 0; i < count; i++)
 					{
