@@ -12,28 +12,28 @@ namespace App.Options
 		}
 
 		/// <summary>
-		/// All nine flags start equal to o.
+		/// All nine flags start equal to value.
 		/// </summary>
-		public FlagSet(bool o)
+		public FlagSet(bool value)
 		{
-			this.SetAllFlags(o);
+			this.SetAllFlags(value);
 		}
 
 		/// <summary>
 		/// Only the flags change; a flag added later must be listed here too, or it will ignore
 		/// this call.
 		/// </summary>
-		public void SetAllFlags(bool o)
+		public void SetAllFlags(bool value)
 		{
-			this.IsPinned = o;
-			this.IsHidden = o;
-			this.IsReadOnly = o;
-			this.IsChecked = o;
-			this.IsSelected = o;
-			this.IsExpanded = o;
-			this.IsActive = o;
-			this.IsLocked = o;
-			this.IsVisible = o;
+			this.IsPinned = value;
+			this.IsHidden = value;
+			this.IsReadOnly = value;
+			this.IsChecked = value;
+			this.IsSelected = value;
+			this.IsExpanded = value;
+			this.IsActive = value;
+			this.IsLocked = value;
+			this.IsVisible = value;
 		}
 
 		public string FirstText { get; set; }
