@@ -63,16 +63,16 @@ namespace App.Options
 		public List<AudioSession> GetActiveSessions(bool includeSystemSounds)
 		{
 			List<AudioSession> list = new List<AudioSession>();
-			MMDevice mMDevice = this.Device();
+			MMDevice mmDevice = this.Device();
 			// Unlike GetSessions, a null device or an exception here reaches the caller, and only
 			// active sessions are listed.
-			for (int i = 0; i < mMDevice.AudioSessionManager.Sessions.Count; i++)
+			for (int i = 0; i < mmDevice.AudioSessionManager.Sessions.Count; i++)
 			{
-				if (includeSystemSounds || !mMDevice.AudioSessionManager.Sessions[i].IsSystemIsSystemSoundsSession)
+				if (includeSystemSounds || !mmDevice.AudioSessionManager.Sessions[i].IsSystemIsSystemSoundsSession)
 				{
-					if (mMDevice.AudioSessionManager.Sessions[i].State == AudioSessionState.AudioSessionStateActive)
+					if (mmDevice.AudioSessionManager.Sessions[i].State == AudioSessionState.AudioSessionStateActive)
 					{
-						AudioSessionControl session = mMDevice.AudioSessionManager.Sessions[i];
+						AudioSessionControl session = mmDevice.AudioSessionManager.Sessions[i];
 						if (AudioSession.IsProcessRunning(session))
 						{
 							list.Add(new AudioSession(session, ToString(), Flow()));
@@ -86,24 +86,24 @@ namespace App.Options
 		public List<AudioSession> GetSessions(bool includeSystemSounds)
 		{
 			List<AudioSession> list = new List<AudioSession>();
-			MMDevice mMDevice = Device();
+			MMDevice mmDevice = Device();
 			// Devices matched by DeviceFilter.ContainsDevice on their friendly name yield an empty list
 			// without their sessions being read.
-			if (!DeviceFilter.ContainsDevice(mMDevice.FriendlyName))
+			if (!DeviceFilter.ContainsDevice(mmDevice.FriendlyName))
 			{
 				// An exception while reading sessions goes to DeviceFilter.LogError, and the sessions added
 				// before it are still returned.
 				try
 				{
-					int count = mMDevice.AudioSessionManager.Sessions.Count;
+					int count = mmDevice.AudioSessionManager.Sessions.Count;
 					for (int i = 0; i < count; i++)
 					{
-						if (includeSystemSounds || !mMDevice.AudioSessionManager.Sessions[i].IsSystemIsSystemSoundsSession)
+						if (includeSystemSounds || !mmDevice.AudioSessionManager.Sessions[i].IsSystemIsSystemSoundsSession)
 						{
 							// Inactive sessions are kept here too; only expired ones are dropped.
-							if (mMDevice.AudioSessionManager.Sessions[i].State != AudioSessionState.AudioSessionStateExpired)
+							if (mmDevice.AudioSessionManager.Sessions[i].State != AudioSessionState.AudioSessionStateExpired)
 							{
-								AudioSessionControl session = mMDevice.AudioSessionManager.Sessions[i];
+								AudioSessionControl session = mmDevice.AudioSessionManager.Sessions[i];
 								if (AudioSession.IsProcessRunning(session))
 								{
 									list.Add(new AudioSession(session, ToString(), Flow()));
