@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Diagnostics;
 using CoreAudioApi;
-using System.Collections.Concurrent;
-using System.Management;
 using AutoDuckRT2;
 
 namespace App.Options

@@ -1,8 +1,6 @@
 using CoreAudioApi;
 using CoreAudioApi.Interfaces;
 using System;
-using System.Runtime.InteropServices;
-using System.Windows.Forms;
 namespace App.Options
 {
 	/// <summary>
