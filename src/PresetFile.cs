@@ -20,6 +20,10 @@ namespace App.Options
             set { this.name = value; }
         }
 
+        public PresetFile()
+        {
+        }
+
         public PresetFile(PresetData _expression, string _name)
         {
             this.Expression = _expression;
@@ -28,7 +32,8 @@ namespace App.Options
 
         /// <summary>
         /// Ensures the presets folder exists before writing, so the first save does not fail on a
-        /// missing directory. Any existing file with the same name is replaced.
+        /// missing directory. Any existing file with the same name is replaced. The name and the
+        /// preset data are written as XML.
         /// </summary>
         public void Save(string fileName)
         {
@@ -36,7 +41,10 @@ namespace App.Options
             {
                 Directory.CreateDirectory(AppPaths.presetsDir);
             }
-            File.WriteAllText(Path.Combine(AppPaths.presetsDir, fileName), this.Name);
+            using (StreamWriter writer = new StreamWriter(Path.Combine(AppPaths.presetsDir, fileName)))
+            {
+                new XmlSerializer(typeof(PresetFile)).Serialize(writer, this);
+            }
         }
     }
 }

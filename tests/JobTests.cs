@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using System.Xml.Serialization;
 using App.Options;
 using AutoDuckRT2;
 using CoreAudioApi;
@@ -130,11 +131,16 @@ namespace Tests
 		}
 
 		[Fact]
-		public void SaveCreatesThePresetsFolderAndWritesTheName()
+		public void SaveCreatesThePresetsFolderAndWritesThePreset()
 		{
 			new PresetFile(new PresetData(), "Evening").Save("evening.preset");
 
-			Assert.Equal("Evening", File.ReadAllText(Path.Combine(AppPaths.presetsDir, "evening.preset")));
+			using (StreamReader reader = new StreamReader(Path.Combine(AppPaths.presetsDir, "evening.preset")))
+			{
+				PresetFile preset = (PresetFile)new XmlSerializer(typeof(PresetFile)).Deserialize(reader);
+				Assert.Equal("Evening", preset.Name);
+				Assert.NotNull(preset.Expression);
+			}
 		}
 
 		[Fact]

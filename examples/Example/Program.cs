@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using System.Xml.Serialization;
 using App.Options;
 using CoreAudioApi;
 using AudioSessionManager = App.Options.AudioSessionManager;
@@ -51,7 +52,10 @@ namespace Example
 
 			new PresetFile(new PresetData(), "Evening").Save("evening.preset");
 			string preset = Path.Combine(AppPaths.presetsDir, "evening.preset");
-			Console.WriteLine("Preset saved to " + preset + ": " + File.ReadAllText(preset));
+			using (StreamReader reader = new StreamReader(preset))
+			{
+				Console.WriteLine("Preset saved to " + preset + ": " + ((PresetFile)new XmlSerializer(typeof(PresetFile)).Deserialize(reader)).Name);
+			}
 
 			AudioSessionManager.Shutdown();
 		}
